@@ -11,7 +11,7 @@ namespace _52Pickup
 		// ---------------------------------------------------
 		static InternetConnection()
 		{
-			m_strROOTADDRESS = "http://scores.example/cgi-bin/52Pickup";
+			m_strROOTADDRESS = Properties.Settings.Default.ServerRoot;
 		}
 		// ---------------------------------------------------
 		public static string CallFile( string p_strFile, Hashtable p_htParameters )
