@@ -512,6 +512,15 @@ namespace _52Pickup
 			}
 		}
 
+		protected override void Dispose(bool p_disposing)
+		{
+			if (p_disposing)
+			{
+				m_frameTimer.Dispose();
+			}
+			base.Dispose(p_disposing);
+		}
+
 		protected override void OnFormClosing(FormClosingEventArgs p_e)
 		{
 			base.OnFormClosing(p_e);

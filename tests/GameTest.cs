@@ -55,10 +55,6 @@ namespace _52Pickup.Tests
 			for (int i = 0; i < 3000 && !p_condition(); i++)
 			{
 				NextFrame();
-				if (i % 20 == 0)
-				{
-					Application.DoEvents();
-				}
 			}
 			return p_condition();
 		}
