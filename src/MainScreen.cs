@@ -583,9 +583,12 @@ namespace _52Pickup
 				}
 				return;
 			}
-			m_frontPage.IsOverButton(p_point);
 			m_layoutChooser.IsOverButton(p_point);
 			m_firstTimeButtons.IsOverButton(p_point);
+			if (m_frontPage.IsOverButton(p_point) != null)
+			{
+				return;
+			}
 			if (MainMenuYes.Contains(p_point))
 			{
 				m_mainMenuHighlight = 6;
@@ -658,6 +661,10 @@ namespace _52Pickup
 				m_firstTimeButtons.IsButtonPushed(p_point);
 				return;
 			}
+			if (m_layoutChooser.IsButtonPushed(p_point) != null || m_frontPage.IsButtonPushed(p_point) != null)
+			{
+				return;
+			}
 			if (MainMenuYes.Contains(p_point))
 			{
 				SetPlayNet(true);
@@ -665,10 +672,6 @@ namespace _52Pickup
 			else if (MainMenuNo.Contains(p_point))
 			{
 				SetPlayNet(false);
-			}
-			else if (m_layoutChooser.IsButtonPushed(p_point) == null)
-			{
-				m_frontPage.IsButtonPushed(p_point);
 			}
 		}
 
@@ -834,6 +837,7 @@ namespace _52Pickup
 			GameStatus.pileName = p_name;
 			GameStatus.strLayoutChoice = p_name;
 			LoadHighScore();
+			SaveSettings();
 		}
 
 		internal void QuitGame()
@@ -1554,7 +1558,7 @@ namespace _52Pickup
 			}
 			foreach (DrawerButton button in m_layoutChooser)
 			{
-				if (LayoutText(layout) == LayoutText(LayoutNameOf(button)))
+				if (LayoutNameOf(button) == layout)
 				{
 					m_layoutChooser.Selected = button;
 				}

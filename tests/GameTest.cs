@@ -52,9 +52,11 @@ namespace _52Pickup.Tests
 		/// </summary>
 		public bool RunUntil(Func<bool> p_condition)
 		{
-			for (int i = 0; i < 3000 && !p_condition(); i++)
+			DateTime end = DateTime.Now.AddSeconds(20);
+			while (!p_condition() && DateTime.Now < end)
 			{
 				NextFrame();
+				System.Threading.Thread.Sleep(1);
 			}
 			return p_condition();
 		}
