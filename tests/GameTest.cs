@@ -6,6 +6,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using _52Pickup.Stubs;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -100,6 +101,8 @@ namespace _52Pickup.Tests
 	{
 		internal const string TrialKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\" + MainScreen.trialCompany;
 		private static bool hostReady;
+		protected static int serverPort;
+		protected static GameServer server;
 		private string m_oldDirectory;
 		protected string folder;
 		private List<TestScreen> m_screens = new List<TestScreen>();
@@ -113,7 +116,18 @@ namespace _52Pickup.Tests
 				string registry = Path.Combine(Path.GetTempPath(), "52pickup-registry-" + Guid.NewGuid().ToString("N"));
 				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
 				Registry.SetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\MICROSOFT\WINDOWS\CurrentVersion", "Productid", "TEST-" + Guid.NewGuid().ToString("N").Substring(0, 12));
+				// The game's server stand-in, which the game's address setting points at.
+				System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+				probe.Start();
+				serverPort = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+				Properties.Settings.Default["ServerRoot"] = "http://127.0.0.1:" + serverPort + "/cgi-bin/52Pickup";
 				hostReady = true;
+			}
+			if (server == null)
+			{
+				server = new GameServer();
+				server.Start(serverPort);
 			}
 			using (RegistryKey software = Registry.LocalMachine.OpenSubKey("SOFTWARE", true))
 			{
