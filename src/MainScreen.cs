@@ -509,6 +509,9 @@ namespace _52Pickup
 				// The view's buffer is the size of the form it was made for.
 				m_draw = new Draw52Pickup(this, ref m_gameImages);
 				m_draw.AdjustNameFontSize();
+				MakeScoreBitmaps();
+				m_draw.MakeHighScoreBitmap();
+				m_draw.MakeScoreToBeatBitmap();
 			}
 		}
 
@@ -1029,7 +1032,7 @@ namespace _52Pickup
 				return;
 			}
 			SoundSelector.Play(SoundsEvents.PLAYING_PILECLICK_VALID);
-			if (m_pile.FilledCount == 0)
+			if (m_pile.FilledCount == 0 && GameStatus.state == GameStates.PLAYING)
 			{
 				GameStatus.state = GameStates.GAME_ENDING;
 			}
@@ -1322,11 +1325,11 @@ namespace _52Pickup
 				{
 					Label label = new Label();
 					label.Text = p_labels[i];
-					label.SetBounds(10, y + 3, 130, 20);
+					label.SetBounds(10, y + 3, 170, 20);
 					boxes[i] = new TextBox();
 					boxes[i].Text = p_values[i];
 					boxes[i].ReadOnly = i < p_readOnly;
-					boxes[i].SetBounds(145, y, 245, 20);
+					boxes[i].SetBounds(185, y, 205, 20);
 					dialog.Controls.Add(label);
 					dialog.Controls.Add(boxes[i]);
 					y += 28;
