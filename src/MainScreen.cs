@@ -2266,6 +2266,7 @@ namespace _52Pickup
 				dialog.StartPosition = FormStartPosition.CenterParent;
 				dialog.ClientSize = new Size(300, 240);
 				CheckedListBox list = new CheckedListBox();
+				list.CheckOnClick = true;
 				List<string> uids = new List<string>();
 				foreach (DictionaryEntry friend in p_friends)
 				{

@@ -146,6 +146,37 @@ namespace _52Pickup.Tests
 			FacebookAccess.GetInstance().Clear();
 		}
 
+		protected static Hashtable NewPlayer(string p_nickname, string p_password)
+		{
+			Hashtable user = new Hashtable();
+			user["nickname"] = p_nickname;
+			user["location"] = "Lyon";
+			user["email"] = p_nickname + "@mail.example";
+			user["yob"] = "1990";
+			user["gender"] = "F";
+			user["password"] = p_password;
+			user["rememberpw"] = "true";
+			return user;
+		}
+
+		/// <summary>
+		/// Deals, then plays a pile of these cards, each to the left trick, to the game's end.
+		/// </summary>
+		protected static void FinishGame(TestScreen p_screen, params Card[] p_cards)
+		{
+			p_screen.DealAndWait();
+			p_screen.m_pile.Clear();
+			for (int i = 0; i < p_cards.Length; i++)
+			{
+				p_screen.m_pile.PutCard(p_screen.m_pile.AddPlace(200 + i * 100, 100), p_cards[i]);
+			}
+			for (int i = 0; i < p_cards.Length; i++)
+			{
+				p_screen.ClickAt(p_screen.CardPoint(i, true));
+			}
+			Assert.True(p_screen.RunUntil(() => GameStatus.state == GameStates.GAME_OVER));
+		}
+
 		protected TestScreen Start()
 		{
 			TestScreen screen = new TestScreen();

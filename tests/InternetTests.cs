@@ -8,30 +8,6 @@ namespace _52Pickup.Tests
 {
 	public class InternetTests : GameTest
 	{
-		private static Hashtable NewPlayer(string p_nickname, string p_password)
-		{
-			Hashtable user = new Hashtable();
-			user["nickname"] = p_nickname;
-			user["location"] = "Lyon";
-			user["email"] = "";
-			user["yob"] = "1990";
-			user["gender"] = "F";
-			user["password"] = p_password;
-			user["rememberpw"] = "true";
-			return user;
-		}
-
-		private static void FinishGame(TestScreen p_screen)
-		{
-			p_screen.DealAndWait();
-			p_screen.m_pile.Clear();
-			p_screen.m_pile.PutCard(p_screen.m_pile.AddPlace(200, 100), new Card(2, 9));
-			p_screen.m_pile.PutCard(p_screen.m_pile.AddPlace(300, 100), new Card(2, 8));
-			p_screen.ClickAt(p_screen.CardPoint(0, true));
-			p_screen.ClickAt(p_screen.CardPoint(1, true));
-			Assert.True(p_screen.RunUntil(() => GameStatus.state == GameStates.GAME_OVER));
-		}
-
 		[Fact]
 		public void ANetGamesScoreComesBackAsTheNetTopScore()
 		{
@@ -42,7 +18,7 @@ namespace _52Pickup.Tests
 			screen.CreatePlayer();
 			Assert.True(screen.RunUntil(() => GameStatus.internetNickname == nickname));
 			screen.ChooseLayout("Clovers");
-			FinishGame(screen);
+			FinishGame(screen, new Card(2, 9), new Card(2, 8));
 			Assert.True(screen.RunUntil(() => File.Exists(GameSetup.scoreFileNet) && File.ReadAllText(GameSetup.scoreFileNet).Contains(nickname)));
 			Assert.Empty(screen.told);
 

@@ -8,41 +8,14 @@ namespace _52Pickup.Tests
 {
 	public class ScoreAndPlayerTests : GameTest
 	{
-		private static Hashtable NewPlayer(string p_nickname)
-		{
-			Hashtable user = new Hashtable();
-			user["nickname"] = p_nickname;
-			user["location"] = "Lyon";
-			user["email"] = p_nickname + "@mail.example";
-			user["yob"] = "1990";
-			user["gender"] = "F";
-			user["password"] = "secret";
-			user["rememberpw"] = "true";
-			return user;
-		}
-
-		/// <summary>
-		/// Plays a game of two cards, a straight flush: 21 points.
-		/// </summary>
-		private static void FinishGame(TestScreen p_screen)
-		{
-			p_screen.DealAndWait();
-			p_screen.m_pile.Clear();
-			p_screen.m_pile.PutCard(p_screen.m_pile.AddPlace(200, 100), new Card(1, 9));
-			p_screen.m_pile.PutCard(p_screen.m_pile.AddPlace(300, 100), new Card(1, 8));
-			p_screen.ClickAt(p_screen.CardPoint(0, true));
-			p_screen.ClickAt(p_screen.CardPoint(1, true));
-			Assert.True(p_screen.RunUntil(() => GameStatus.state == GameStates.GAME_OVER));
-		}
-
 		[Fact]
 		public void AFinishedGameIsSavedAtItsRankAndBecomesTheTopScore()
 		{
 			TestScreen screen = Start();
-			screen.answers.Enqueue(NewPlayer("Ann"));
+			screen.answers.Enqueue(NewPlayer("Ann", "secret"));
 			screen.CreatePlayer();
 			string phrase = screen.m_seedManager.seedName;
-			FinishGame(screen);
+			FinishGame(screen, new Card(1, 9), new Card(1, 8));
 
 			ScoreBoard board = new ScoreBoard(GameSetup.scoreFileLocal, "Original");
 			board.LoadBoard();
@@ -70,7 +43,7 @@ namespace _52Pickup.Tests
 			}
 			File.WriteAllText(GameSetup.scoreFileLocal, xml.Append("</board></scores>").ToString());
 			TestScreen screen = Start();
-			FinishGame(screen);
+			FinishGame(screen, new Card(1, 9), new Card(1, 8));
 
 			ScoreBoard board = new ScoreBoard(GameSetup.scoreFileLocal, "Original");
 			board.LoadBoard();
@@ -84,9 +57,9 @@ namespace _52Pickup.Tests
 		{
 			TestScreen screen = Start();
 			Assert.True(GameStatus.showingFirstTime);
-			screen.answers.Enqueue(NewPlayer("Ann"));
+			screen.answers.Enqueue(NewPlayer("Ann", "secret"));
 			screen.CreatePlayer();
-			screen.answers.Enqueue(NewPlayer("Bo"));
+			screen.answers.Enqueue(NewPlayer("Bo", "secret"));
 			screen.CreatePlayer();
 			Assert.Equal("Bo", GameStatus.internetNickname);
 			Assert.Equal("secret", GameStatus.internetPassword);
@@ -117,11 +90,11 @@ namespace _52Pickup.Tests
 		public void AnEmptyOrTakenNicknameIsRefused()
 		{
 			TestScreen screen = Start();
-			screen.answers.Enqueue(NewPlayer("Ann"));
+			screen.answers.Enqueue(NewPlayer("Ann", "secret"));
 			screen.CreatePlayer();
-			screen.answers.Enqueue(NewPlayer("Ann"));
+			screen.answers.Enqueue(NewPlayer("Ann", "secret"));
 			screen.CreatePlayer();
-			screen.answers.Enqueue(NewPlayer(" "));
+			screen.answers.Enqueue(NewPlayer(" ", "secret"));
 			screen.CreatePlayer();
 			Assert.Equal(2, screen.told.Count);
 			Assert.Contains("taken", screen.told[0]);

@@ -10,12 +10,7 @@ namespace _52Pickup.Tests
 	{
 		private static void AddPlayer(TestScreen p_screen, string p_nickname)
 		{
-			Hashtable user = new Hashtable();
-			user["nickname"] = p_nickname;
-			user["location"] = "Lyon";
-			user["password"] = "pw";
-			user["rememberpw"] = "true";
-			p_screen.answers.Enqueue(user);
+			p_screen.answers.Enqueue(NewPlayer(p_nickname, "pw"));
 			p_screen.CreatePlayer();
 		}
 
@@ -109,15 +104,9 @@ namespace _52Pickup.Tests
 			Assert.False(GameStatus.showingLogin);
 			screen.ChooseLayout("Tracks");
 			string phrase = screen.m_seedManager.seedName;
-			screen.DealAndWait();
-			screen.m_pile.Clear();
-			screen.m_pile.PutCard(screen.m_pile.AddPlace(200, 100), new Card(3, 9));
-			screen.m_pile.PutCard(screen.m_pile.AddPlace(300, 100), new Card(3, 8));
 			string ann = FacebookAccess.GetInstance().Id;
-			screen.ClickAt(screen.CardPoint(0, true));
-			screen.ClickAt(screen.CardPoint(1, true));
 			screen.answers.Enqueue(new string[] { bo });
-			Assert.True(screen.RunUntil(() => GameStatus.state == GameStates.GAME_OVER));
+			FinishGame(screen, new Card(3, 9), new Card(3, 8));
 			Assert.Equal("Player " + bo, screen.friendsOffered[bo]);
 			Assert.Contains("scored 21 on Tracks with " + phrase, string.Join("\n", server.Feeds));
 
