@@ -221,9 +221,14 @@ namespace _52Pickup
 			return new DrawerButton(p_location, ref p_bmp, p_event);
 		}
 
-		private DrawerButton MakeLayoutButton(Rectangle p_location, Bitmap p_bmp, string p_name)
+		/// <summary>
+		/// The layouts of the chooser's icons, in the icons' order.
+		/// </summary>
+		private static readonly string[] LayoutNames = { "Frame", "Overlap", "Original", "Chessboard", "Random", "Tight", "Clovers", "Tracks" };
+
+		private DrawerButton MakeLayoutButton(Rectangle p_location, Bitmap p_bmp, int p_layout)
 		{
-			return MakeButton(p_location, p_bmp, delegate { ChooseLayout(p_name); });
+			return MakeButton(p_location, p_bmp, delegate { ChooseLayout(LayoutNames[p_layout]); });
 		}
 
 		private void CreateButtons()
@@ -246,14 +251,14 @@ namespace _52Pickup
 				MakeButton(coors.drBtnFPFeedback, gi.drbtnFPFeedbackBMP, SendFeedback) });
 
 			m_layoutChooser = new RadiobuttonDrawer(new DrawerButton[] {
-				MakeLayoutButton(coors.drBtnFPLayoutFrame, gi.drbtnFPLayoutFrameBMP, "Frame"),
-				MakeLayoutButton(coors.drBtnFPLayoutOverlap, gi.drbtnFPLayoutOverlapBMP, "Overlap"),
-				MakeLayoutButton(coors.drBtnFPLayoutOriginal, gi.drbtnFPLayoutOriginalBMP, "Original"),
-				MakeLayoutButton(coors.drBtnFPLayoutChessboard, gi.drbtnFPLayoutChessboardBMP, "Chessboard"),
-				MakeLayoutButton(coors.drBtnFPLayoutRandom, gi.drbtnFPLayoutRandomBMP, "Random"),
-				MakeLayoutButton(coors.drBtnFPLayoutTight, gi.drbtnFPLayoutTightBMP, "Tight"),
-				MakeLayoutButton(coors.drBtnFPLayoutClovers, gi.drbtnFPLayoutCloversBMP, "Clovers"),
-				MakeLayoutButton(coors.drBtnFPLayoutTracks, gi.drbtnFPLayoutTracksBMP, "Tracks") });
+				MakeLayoutButton(coors.drBtnFPLayoutFrame, gi.drbtnFPLayoutFrameBMP, 0),
+				MakeLayoutButton(coors.drBtnFPLayoutOverlap, gi.drbtnFPLayoutOverlapBMP, 1),
+				MakeLayoutButton(coors.drBtnFPLayoutOriginal, gi.drbtnFPLayoutOriginalBMP, 2),
+				MakeLayoutButton(coors.drBtnFPLayoutChessboard, gi.drbtnFPLayoutChessboardBMP, 3),
+				MakeLayoutButton(coors.drBtnFPLayoutRandom, gi.drbtnFPLayoutRandomBMP, 4),
+				MakeLayoutButton(coors.drBtnFPLayoutTight, gi.drbtnFPLayoutTightBMP, 5),
+				MakeLayoutButton(coors.drBtnFPLayoutClovers, gi.drbtnFPLayoutCloversBMP, 6),
+				MakeLayoutButton(coors.drBtnFPLayoutTracks, gi.drbtnFPLayoutTracksBMP, 7) });
 
 			m_firstTimeButtons = new ButtonDrawer(new DrawerButton[] {
 				MakeButton(coors.drBtnFPTutorialFirstTimeWindow, gi.drbtnHelpTutorialBMP, StartTutorial),
@@ -760,14 +765,6 @@ namespace _52Pickup
 		protected virtual void Tell(string p_message)
 		{
 			MessageBox.Show(this, p_message, Application.ProductName);
-		}
-
-		/// <summary>
-		/// Asks the player a yes/no question.
-		/// </summary>
-		protected virtual bool Ask(string p_question)
-		{
-			return MessageBox.Show(this, p_question, Application.ProductName, MessageBoxButtons.YesNo) == DialogResult.Yes;
 		}
 
 		internal static void OpenBrowser(string p_url)
@@ -1557,11 +1554,12 @@ namespace _52Pickup
 			bool sound = (settings["sound"] as string) != "off";
 			if (layout == null || LayoutText(layout) == null)
 			{
-				layout = GameStatus.pileLists[2, 0];
+				layout = "Original";
 			}
+			int i = 0;
 			foreach (DrawerButton button in m_layoutChooser)
 			{
-				if (LayoutNameOf(button) == layout)
+				if (LayoutNames[i++] == layout)
 				{
 					m_layoutChooser.Selected = button;
 				}
@@ -1572,20 +1570,6 @@ namespace _52Pickup
 				player = m_users.GetNickNames()[0];
 			}
 			SetCurrentUser(player);
-		}
-
-		private string LayoutNameOf(DrawerButton p_button)
-		{
-			int i = 0;
-			foreach (DrawerButton button in m_layoutChooser)
-			{
-				if (button == p_button)
-				{
-					return GameStatus.pileLists[i, 0];
-				}
-				i++;
-			}
-			return null;
 		}
 
 		private void SaveSettings()

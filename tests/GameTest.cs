@@ -24,7 +24,6 @@ namespace _52Pickup.Tests
 		public Hashtable friendsOffered;
 
 		protected override void Tell(string p_message) { told.Add(p_message); }
-		protected override bool Ask(string p_question) { return (bool)answers.Dequeue(); }
 		protected override Hashtable AskNewPlayer() { return (Hashtable)answers.Dequeue(); }
 		protected override string AskFeedback() { return (string)answers.Dequeue(); }
 		protected override bool[] AskLoginOptions(bool p_autoLogin, bool p_challengeCheck) { return (bool[])answers.Dequeue(); }
