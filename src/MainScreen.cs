@@ -1295,19 +1295,36 @@ namespace _52Pickup
 
 		#region Dialogs
 
+		private static Form NewDialog(string p_title, int p_width, int p_height)
+		{
+			Form dialog = new Form();
+			dialog.Text = p_title;
+			dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
+			dialog.StartPosition = FormStartPosition.CenterParent;
+			dialog.MaximizeBox = false;
+			dialog.MinimizeBox = false;
+			dialog.ClientSize = new Size(p_width, p_height);
+			return dialog;
+		}
+
+		private static Button AddButton(Form p_dialog, string p_text, DialogResult p_result, int p_x, int p_y, int p_width, int p_height)
+		{
+			Button button = new Button();
+			button.Text = p_text;
+			button.DialogResult = p_result;
+			button.SetBounds(p_x, p_y, p_width, p_height);
+			p_dialog.Controls.Add(button);
+			return button;
+		}
+
 		/// <summary>
 		/// A small dialog of labelled text fields; the first p_readOnly of them only show their
 		/// value. Returns the values, or null when cancelled.
 		/// </summary>
 		internal string[] AskFields(string p_title, string p_text, string[] p_labels, string[] p_values, int p_readOnly)
 		{
-			using (Form dialog = new Form())
+			using (Form dialog = NewDialog(p_title, 400, 0))
 			{
-				dialog.Text = p_title;
-				dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
-				dialog.StartPosition = FormStartPosition.CenterParent;
-				dialog.MaximizeBox = false;
-				dialog.MinimizeBox = false;
 				int y = 10;
 				if (p_text != null)
 				{
@@ -1331,16 +1348,8 @@ namespace _52Pickup
 					dialog.Controls.Add(boxes[i]);
 					y += 28;
 				}
-				Button ok = new Button();
-				ok.Text = "OK";
-				ok.DialogResult = DialogResult.OK;
-				ok.SetBounds(230, y + 5, 75, 25);
-				Button cancel = new Button();
-				cancel.Text = "Cancel";
-				cancel.DialogResult = DialogResult.Cancel;
-				cancel.SetBounds(315, y + 5, 75, 25);
-				dialog.Controls.Add(ok);
-				dialog.Controls.Add(cancel);
+				Button ok = AddButton(dialog, "OK", DialogResult.OK, 230, y + 5, 75, 25);
+				Button cancel = AddButton(dialog, "Cancel", DialogResult.Cancel, 315, y + 5, 75, 25);
 				dialog.AcceptButton = ok;
 				dialog.CancelButton = cancel;
 				dialog.ClientSize = new Size(400, y + 40);
@@ -1471,12 +1480,8 @@ namespace _52Pickup
 		protected virtual string AskPlayer(string[] p_nicknames, out bool p_remove)
 		{
 			p_remove = false;
-			using (Form dialog = new Form())
+			using (Form dialog = NewDialog("Change Player", 300, 240))
 			{
-				dialog.Text = "Change Player";
-				dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
-				dialog.StartPosition = FormStartPosition.CenterParent;
-				dialog.ClientSize = new Size(300, 240);
 				ListBox list = new ListBox();
 				list.Items.AddRange(p_nicknames);
 				list.SetBounds(10, 10, 280, 180);
@@ -1484,19 +1489,10 @@ namespace _52Pickup
 				{
 					list.SelectedIndex = 0;
 				}
-				Button choose = new Button();
-				choose.Text = "Choose";
-				choose.DialogResult = DialogResult.OK;
-				choose.SetBounds(10, 200, 85, 28);
-				Button remove = new Button();
-				remove.Text = "Remove";
-				remove.DialogResult = DialogResult.Abort;
-				remove.SetBounds(105, 200, 85, 28);
-				Button cancel = new Button();
-				cancel.Text = "Cancel";
-				cancel.DialogResult = DialogResult.Cancel;
-				cancel.SetBounds(205, 200, 85, 28);
-				dialog.Controls.AddRange(new Control[] { list, choose, remove, cancel });
+				Button choose = AddButton(dialog, "Choose", DialogResult.OK, 10, 200, 85, 28);
+				AddButton(dialog, "Remove", DialogResult.Abort, 105, 200, 85, 28);
+				Button cancel = AddButton(dialog, "Cancel", DialogResult.Cancel, 205, 200, 85, 28);
+				dialog.Controls.Add(list);
 				dialog.AcceptButton = choose;
 				dialog.CancelButton = cancel;
 				DialogResult result = dialog.ShowDialog(this);
@@ -1672,12 +1668,8 @@ namespace _52Pickup
 		{
 			ScoreBoard board = new ScoreBoard(LocalScoreFile, GameStatus.pileName);
 			board.LoadBoard();
-			using (Form window = new Form())
+			using (Form window = NewDialog("Local Scores: " + GameStatus.pileName, 760, 420))
 			{
-				window.Text = "Local Scores: " + GameStatus.pileName;
-				window.FormBorderStyle = FormBorderStyle.FixedDialog;
-				window.StartPosition = FormStartPosition.CenterParent;
-				window.ClientSize = new Size(760, 420);
 				window.BackgroundImage = m_gameImages.highScoreBackground;
 				ListBox list = new ListBox();
 				list.DrawMode = DrawMode.OwnerDrawFixed;
@@ -1692,16 +1684,8 @@ namespace _52Pickup
 				{
 					list.SelectedIndex = GameStatus.scoreID - 1;
 				}
-				Button play = new Button();
-				play.Text = "Play";
-				play.DialogResult = DialogResult.OK;
-				play.SetBounds(580, 380, 80, 28);
-				Button close = new Button();
-				close.Text = "Close";
-				close.DialogResult = DialogResult.Cancel;
-				close.SetBounds(670, 380, 80, 28);
-				window.Controls.Add(play);
-				window.Controls.Add(close);
+				AddButton(window, "Play", DialogResult.OK, 580, 380, 80, 28);
+				Button close = AddButton(window, "Close", DialogResult.Cancel, 670, 380, 80, 28);
 				window.CancelButton = close;
 				if (window.ShowDialog(this) == DialogResult.OK && list.SelectedIndex >= 0)
 				{
@@ -2102,12 +2086,8 @@ namespace _52Pickup
 		/// </summary>
 		protected virtual bool[] AskLoginOptions(bool p_autoLogin, bool p_challengeCheck)
 		{
-			using (Form dialog = new Form())
+			using (Form dialog = NewDialog("Login", 300, 110))
 			{
-				dialog.Text = "Login";
-				dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
-				dialog.StartPosition = FormStartPosition.CenterParent;
-				dialog.ClientSize = new Size(300, 110);
 				CheckBox autoLogin = new CheckBox();
 				autoLogin.Text = "Log in automatically";
 				autoLogin.Checked = p_autoLogin;
@@ -2116,11 +2096,9 @@ namespace _52Pickup
 				challengeCheck.Text = "Look for challenges at start";
 				challengeCheck.Checked = p_challengeCheck;
 				challengeCheck.SetBounds(10, 40, 280, 24);
-				Button ok = new Button();
-				ok.Text = "OK";
-				ok.DialogResult = DialogResult.OK;
-				ok.SetBounds(210, 75, 80, 26);
-				dialog.Controls.AddRange(new Control[] { autoLogin, challengeCheck, ok });
+				Button ok = AddButton(dialog, "OK", DialogResult.OK, 210, 75, 80, 26);
+				dialog.Controls.Add(autoLogin);
+				dialog.Controls.Add(challengeCheck);
 				dialog.AcceptButton = ok;
 				if (dialog.ShowDialog(this) != DialogResult.OK)
 				{
@@ -2243,12 +2221,8 @@ namespace _52Pickup
 			{
 				return null;
 			}
-			using (Form dialog = new Form())
+			using (Form dialog = NewDialog("Challenge friends", 300, 240))
 			{
-				dialog.Text = "Challenge friends";
-				dialog.FormBorderStyle = FormBorderStyle.FixedDialog;
-				dialog.StartPosition = FormStartPosition.CenterParent;
-				dialog.ClientSize = new Size(300, 240);
 				CheckedListBox list = new CheckedListBox();
 				list.CheckOnClick = true;
 				List<string> uids = new List<string>();
@@ -2258,15 +2232,9 @@ namespace _52Pickup
 					list.Items.Add(friend.Value);
 				}
 				list.SetBounds(10, 10, 280, 180);
-				Button ok = new Button();
-				ok.Text = "Challenge";
-				ok.DialogResult = DialogResult.OK;
-				ok.SetBounds(110, 200, 85, 28);
-				Button cancel = new Button();
-				cancel.Text = "Cancel";
-				cancel.DialogResult = DialogResult.Cancel;
-				cancel.SetBounds(205, 200, 85, 28);
-				dialog.Controls.AddRange(new Control[] { list, ok, cancel });
+				AddButton(dialog, "Challenge", DialogResult.OK, 110, 200, 85, 28);
+				AddButton(dialog, "Cancel", DialogResult.Cancel, 205, 200, 85, 28);
+				dialog.Controls.Add(list);
 				if (dialog.ShowDialog(this) != DialogResult.OK || list.CheckedIndices.Count == 0)
 				{
 					return null;
