@@ -68,6 +68,7 @@ namespace _52Pickup
             );
             p_g.DrawImage(p_bitmap, p_point);
             p_g.Transform = mtx;
+            mtx.Dispose();
             // Rotation accumulates each frame: angle 5 gives 5, 10, 15 degrees.
             rotation += angle;
         }
@@ -99,8 +100,10 @@ namespace _52Pickup
             float deg = (float)(b / a);
             // Atan gives -90..90 degrees (57.29578 turns radians into degrees); the ±90 offset
             // picks the half depending on whether the target is left or right. With the target 10
-            // px to the right on the same row, a=-10, b=0, rotation 90.
-            rotation = (((float)Math.Atan(deg)) * 57.29578f) + type;
+            // px to the right on the same row, a=-10, b=0, rotation 90. At the target itself (a=0,
+            // b=0) there is no direction, so the last rotation is kept.
+            if (a != 0 || b != 0)
+                rotation = (((float)Math.Atan(deg)) * 57.29578f) + type;
             // Base adds angle, which is 0, so rotation is set fresh each frame and doesn't
             // accumulate.
             base.DrawAlteration(p_g, p_point, ref p_bitmap);

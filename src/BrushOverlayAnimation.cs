@@ -42,7 +42,8 @@ namespace _52Pickup
             // Alpha is capped at maxOpaque. Color.FromArgb throws above 255, so maxOpaque must be
             // within 0..255.
             if (curOpaque > maxOpaque) curOpaque = maxOpaque;
-            p_g.FillRectangle(new SolidBrush(Color.FromArgb(curOpaque, 0, 0, 0)), rectangle);
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(curOpaque, 0, 0, 0)))
+                p_g.FillRectangle(brush, rectangle);
             curOpaque += stepSize;
             // The frame that reaches maxOpaque is still drawn at the previous shade.
             if (curOpaque >= maxOpaque) completed = true;

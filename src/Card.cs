@@ -30,10 +30,10 @@ namespace _52Pickup
 		public Card( int p_iIndex )
 		{
 			// Suits increase in value 1,2,3,etc...
-			m_iSuit = (p_iIndex + 1) / 13;
+			m_iSuit = (p_iIndex - 1) / 13 + 1;
 
 			// Numbers increase in value 1-k
-			m_iNumber = (p_iIndex + 1) % 13; 
+			m_iNumber = (p_iIndex - 1) % 13 + 1; 
 
 			m_iIndex = p_iIndex;
 		}

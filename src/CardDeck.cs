@@ -56,7 +56,7 @@ namespace _52Pickup
             // do an in place randomization of the array        
             for( i = iCount-1; i >= 0; --i )
             {
-                int iRand = p_random.Next(i);
+                int iRand = p_random.Next(i + 1);
                 Card cTmp = acArry[i];
                 acArry[i] = acArry[iRand];
                 acArry[iRand] = cTmp;

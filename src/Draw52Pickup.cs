@@ -65,7 +65,9 @@ namespace _52Pickup {
 					// A zero or negative surface size makes the Bitmap constructor throw
 					// ArgumentException. The catch below handles it, and this frame draws no
 					// background.
+					Bitmap oldBackground = stableBackground;
 					stableBackground = new Bitmap(GameStatus.surfaceSize.Width, GameStatus.surfaceSize.Height);
+					if(oldBackground != null) oldBackground.Dispose();
 					Graphics g = Graphics.FromImage(stableBackground);
 					// The base background is painted first so that the sky, rainbow and hill
 					// layers land on top of it.
@@ -86,6 +88,7 @@ namespace _52Pickup {
 						g.DrawImage(              gameImages.rainbowBMP, 0, GameStatus.surfaceSize.Height - gameImages.bottomHillBMP.Height - gameImages.rainbowBMP.Height + 60, new Rectangle(512, 0, 512, 508), GraphicsUnit.Pixel);
 						g.DrawImage(              gameImages.bottomHillBMP, new Rectangle(0, GameStatus.surfaceSize.Height - gameImages.bottomHillBMP.Height, GameStatus.surfaceSize.Width, gameImages.bottomHillBMP.Height));
 					}
+					g.Dispose();
 
 				}
 			}catch(ArgumentException){
@@ -181,11 +184,14 @@ namespace _52Pickup {
                     StringFormat format = new StringFormat();
                     format.Alignment = StringAlignment.Far;
 
+                    Font font = new Font(FontFamily.GenericMonospace, 9, FontStyle.Regular, GraphicsUnit.Pixel);
                     bufferG.Graphics.DrawString(str,
-                                                new Font(FontFamily.GenericMonospace, 9, FontStyle.Regular, GraphicsUnit.Pixel),
+                                                font,
                                                 Brushes.Black,
                                                 coors.internetStatus,
                                                 format);
+                    font.Dispose();
+                    format.Dispose();
 
 
 		}
@@ -226,11 +232,6 @@ namespace _52Pickup {
 		/// </summary>
 		private void DrawSinglePlayerScore() {
 			
-			bufferG.Graphics.DrawString("Score:", 
-						  labelFont, 
-						  new SolidBrush(colors.activeScoreLabel), 
-						  coors.scoreOnlyPlayerLabel);
-						  
 			if(playerScoreBitmap == null){
 				playerScoreBitmap = MakeScoreBitmap(GameStatus.player1Score, scoreDigitsBitmap);
 			} 
@@ -499,7 +500,7 @@ namespace _52Pickup {
 					  coors.challengerName);
 
 					// draw the score to beat
-					if(GameStatus.highScoreNetPlayer != null){
+					if(FacebookAccess.GetInstance().ChallengeData.active){
 						bufferG.Graphics.DrawString("Score to beat: ", 
 						  smallFont, 
 						  Brushes.White, 

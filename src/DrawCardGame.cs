@@ -79,8 +79,9 @@ namespace _52Pickup
 			// using the pixel format of the Graphics created by  
 			// the Form, project to form to make sure it looks right
 			// and using the format of a System.Drawing.Bitmap. 
-			bufferG = bufferContext.Allocate(form.CreateGraphics(), new Rectangle(0, 0, 
-			form.Width, form.Height)); 
+			using (Graphics formGraphics = form.CreateGraphics())
+				bufferG = bufferContext.Allocate(formGraphics, new Rectangle(0, 0, 
+				form.Width, form.Height)); 
 
 			//Make text look smooth
 			bufferG.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
@@ -250,6 +251,7 @@ namespace _52Pickup
 					
 					g.DrawImage(bmp, r, actual, System.Drawing.GraphicsUnit.Pixel);
 				}
+				g.Dispose();
 			}
 			catch (System.FormatException e)
 			{

@@ -37,7 +37,7 @@ namespace _52Pickup
 		/// <param name="p_g">A graphics object for drawing.</param>
 		public static void Draw( ScoreBoard p_sb, Graphics p_g )
 		{
-			// The font and brushes are created on every paint call.
+			// The font and brushes are created on every paint call and disposed at its end.
 			Font fontRow = new Font("arial", 11, FontStyle.Bold, GraphicsUnit.Point);
 
 			SolidBrush whiteBrush = new SolidBrush(Color.White);
@@ -66,6 +66,9 @@ namespace _52Pickup
 					pos++;
 				}
 			}
+			fontRow.Dispose();
+			whiteBrush.Dispose();
+			yellowBrush.Dispose();
 		}
 
 		/// <summary>

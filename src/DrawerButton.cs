@@ -111,7 +111,7 @@ namespace _52Pickup
 			}
 		}
 		//----------------------------------------------------------------
-		public DrawerButton IsButtonPushed( Point p_point )
+		public virtual DrawerButton IsButtonPushed( Point p_point )
 		{
 			if( drawerButtons == null )
 			{
@@ -339,7 +339,7 @@ namespace _52Pickup
 			selected = null;
 		}
 		//-------------------------------------------------------------------
-		public DrawerButton IsButtonPushed( Point p_point )
+		public override DrawerButton IsButtonPushed( Point p_point )
 		{
 			DrawerButton result = IsOverButton( p_point );
 			

@@ -272,9 +272,8 @@ namespace _52Pickup
 
             string response = InternetConnection.CallFile(facebook_SendNotificationScript, vars);
 
-            // The test is a substring match, so any code whose digits start with 4 passes without
-            // an exception, not only code 4.
-            if (response.Contains("error_code") == true && response.Contains("\"error_code\":4") == false)
+            // Only code 4 itself passes without an exception; a longer code such as 403 throws.
+            if (response.Contains("error_code") == true && System.Text.RegularExpressions.Regex.IsMatch(response, "\"error_code\":4\\b") == false)
             {
                 throw new Exception("Facebook error occurred which sending feed");
             }

@@ -954,7 +954,7 @@ namespace _52Pickup
 			AOActiveData.pileStartRefCount[move.startPile != null ? move.startPile.pileId : PILE_IDS.source]--;
 			if (move.destPile != null)
 			{
-				move.destPile.PutCard(move.placeInDestPile, new Card((move.card - 1) / 13 + 1, (move.card - 1) % 13 + 1));
+				move.destPile.PutCard(move.placeInDestPile, new Card(move.card));
 			}
 			if (p_e.info < CardDropAnimationData.maxCards)
 			{

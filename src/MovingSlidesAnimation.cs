@@ -60,12 +60,13 @@ namespace _52Pickup
             points[1].Y = p_point.Y;
             points[2].X = p_point.X;
             points[2].Y = p_point.Y + slideDescription.frameSize.Height - 1;
-            // count has already been advanced by GetNewPosition. With 32 px frames, after
-            // frames[0] the source x is 32.
-            srcPoint.X = count * slideDescription.frameSize.Width;
+            // count has already been advanced by GetNewPosition, so the frame shown is count - 1.
+            // With 32 px frames, after frames[0] the source x is 0.
+            srcPoint.X = (count - 1) * slideDescription.frameSize.Width;
             srcPoint.Y = 0;
-            p_g.DrawImage(new Bitmap("../../resources/bunny-set-1.png"), points,
-                new Rectangle(srcPoint, slideDescription.frameSize), GraphicsUnit.Pixel);
+            using (Bitmap sheet = new Bitmap("../../resources/bunny-set-1.png"))
+                p_g.DrawImage(sheet, points,
+                    new Rectangle(srcPoint, slideDescription.frameSize), GraphicsUnit.Pixel);
         }
     }
 }

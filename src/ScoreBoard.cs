@@ -71,6 +71,10 @@ namespace _52Pickup
 			}
 			set
 			{
+				// The rows follow the new size; rows already read are kept.
+				Array.Resize(ref m_htBoardList, value);
+				for (int i = m_iMaxRanking; i < value; i++)
+					m_htBoardList[i] = new Hashtable(5);
 				m_iMaxRanking = value;
 			}
 		}
@@ -218,6 +222,7 @@ namespace _52Pickup
 			}
 			catch(Exception)
 			{
+				if (m_fsXML != null) m_fsXML.Close();
 				return( null );
 			}
 
@@ -297,7 +302,8 @@ namespace _52Pickup
 				return false;
 
 			// protected access because it will be changed
-			LoadBoard(KEEPALIVE);
+			if (LoadBoard(KEEPALIVE) == null)
+				return false;
 
 			XmlNode root = m_xmlDoc.DocumentElement;
 			// The board element must exist before ranks can be renumbered or inserted under it.
@@ -376,7 +382,9 @@ namespace _52Pickup
 
 			Close();
 
-			m_iNumScores++;
+			// A full board lost its last rank, so it holds no more scores than before.
+			if (m_iNumScores < MaxRank)
+				m_iNumScores++;
 
 			return bRet;
 		}
@@ -414,7 +422,8 @@ namespace _52Pickup
 			bool bRet = true;
 
 			// protected access because it will be changed
-			LoadBoard(KEEPALIVE);
+			if (LoadBoard(KEEPALIVE) == null)
+				return false;
 
 			XmlNode root = m_xmlDoc.DocumentElement;
 			XmlNode node = root;

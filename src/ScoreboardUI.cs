@@ -153,6 +153,7 @@ namespace _52Pickup
 					offsetPlace,
 					args.Bounds.Height - 4 ),
 				format );
+			format.Dispose();
 
 
 			// draw other columns w.o. place

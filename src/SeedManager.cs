@@ -73,8 +73,8 @@ namespace _52Pickup
 		{
 			ResourceLoader loader = new ResourceLoader();
 			string s = loader.LoadText("seedwords.txt");
-			// Membership is a substring test on the whole file text, header numbers included, so a
-			// fragment of any listed word passes.
+			// Each word must be one of the listed words, which start after the three header counts.
+			string []listWords = s.Split(new char[]{'\t','\n','\r'}, StringSplitOptions.RemoveEmptyEntries);
 			string []phraseWords = p_str.Split(new char[]{' ','\t','\n','\r'}, StringSplitOptions.RemoveEmptyEntries);
 			//First check: need three words
 			if(phraseWords.Length != 3)
@@ -82,7 +82,7 @@ namespace _52Pickup
 				return false;
 			}
 			//Second check: Check each individual word for membership in word list
-			if(s.Contains(phraseWords[0]) && s.Contains(phraseWords[1]) && s.Contains(phraseWords[2]))
+			if(Array.IndexOf(listWords, phraseWords[0], 3) > 0 && Array.IndexOf(listWords, phraseWords[1], 3) > 0 && Array.IndexOf(listWords, phraseWords[2], 3) > 0)
 			{
 				return true;
 			}

@@ -241,6 +241,7 @@ namespace _52Pickup
 			xmldoc.AppendChild(rootNode);
 			// Overwrites the whole file with the users currently in memory.
 			xmldoc.Save(p_fname);
+			retval = true;
 
 			return retval;
 		}

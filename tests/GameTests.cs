@@ -13,6 +13,7 @@ namespace _52Pickup.Tests
 			for (int i = 0; i < p_screen.m_pile.Count; i++)
 			{
 				PlaceDesc place = p_screen.m_pile.GetPlace(i);
+				Assert.Equal(place.card.index, (place.card.suit - 1) * 13 + place.card.number);
 				table += place.xposit + "," + place.yposit + ":" + place.card.index + " ";
 			}
 			return table;
@@ -56,6 +57,23 @@ namespace _52Pickup.Tests
 			screen.NewDeal();
 			Assert.True(screen.RunUntil(() => GameStatus.state == GameStates.PLAYING));
 			Assert.NotEqual(first, Table(screen));
+		}
+
+		[Fact]
+		public void AShuffleCanLeaveACardInItsPlace()
+		{
+			// a fair shuffle keeps some card in its place in most deals
+			bool kept = false;
+			for (int seed = 0; seed < 20; seed++)
+			{
+				CardDeck deck = new CardDeck();
+				deck.Shuffle(new Random(seed));
+				for (int place = 1; place <= 52; place++)
+				{
+					kept |= deck.Pop().index == place;
+				}
+			}
+			Assert.True(kept);
 		}
 
 		[Fact]

@@ -50,6 +50,23 @@ namespace _52Pickup.Tests
 			Assert.Equal(100, board.numScores);
 			Assert.Equal("50", board.boardRows[99]["score"]);
 			Assert.Equal(50, GameStatus.highScore);
+
+			// a board given room for one more rank puts the score there
+			board.MaxRank = 101;
+			Assert.Equal(101, board.CheckScore(21));
+		}
+
+		[Fact]
+		public void AnUnreadableScoreFileIsLeftAsItIs()
+		{
+			string broken = "<scores><board name=\"Original\"><rank position=\"1\"><nickname>Bo</nickname>";
+			File.WriteAllText(GameSetup.scoreFileLocal, broken);
+			TestScreen screen = Start();
+			FinishGame(screen, new Card(1, 9), new Card(1, 8));
+			Assert.Equal(broken, File.ReadAllText(GameSetup.scoreFileLocal));
+
+			Assert.False(new ScoreBoard(GameSetup.scoreFileLocal, "Original").ResetBoardScores("Original"));
+			Assert.Equal(broken, File.ReadAllText(GameSetup.scoreFileLocal));
 		}
 
 		[Fact]
@@ -66,6 +83,7 @@ namespace _52Pickup.Tests
 			UserFile users = new UserFile();
 			users.LoadUsers(InternetSettings.LocalUserFile);
 			Assert.Equal(2, users.UserHash.Count);
+			Assert.True(users.WriteUsers(InternetSettings.LocalUserFile));
 			Assert.Equal("Lyon", users.UserValue("Ann", "location"));
 
 			screen.answers.Enqueue(new object[] { "Ann", false });

@@ -19,6 +19,17 @@ namespace _52Pickup.Tests
 		}
 
 		[Fact]
+		public void AButtonPushedInAnOpenedRadioDrawerBecomesItsSelection()
+		{
+			TestScreen screen = Start();
+			ButtonDrawerManager manager = new ButtonDrawerManager(new ButtonDrawer[] { screen.m_layoutChooser });
+			manager.Opened = screen.m_layoutChooser;
+			Assert.True(manager.checkPush(new Point(coors.drBtnFPLayoutTracks.X + 5, coors.drBtnFPLayoutTracks.Y + 5)));
+			Assert.Equal("Tracks", GameStatus.pileName);
+			Assert.Same(manager.whiPushed, screen.m_layoutChooser.Selected);
+		}
+
+		[Fact]
 		public void AValidClickPlaysItsSoundThroughTheSoundDevice()
 		{
 			TestScreen screen = Start();
