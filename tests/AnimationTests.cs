@@ -3,7 +3,7 @@ using Xunit;
 
 namespace _52Pickup.Tests
 {
-	public class AnimationTests : GameTest
+	public class AnimationTests
 	{
 		[Fact]
 		public void AnOrientedObjectAtItsTargetIsStillDrawn()
