@@ -90,20 +90,20 @@ namespace _52Pickup
         public override void DrawAlteration(Graphics p_g, Point p_point, ref Bitmap p_bitmap)
         {
             float a, b;
-            int type = -90;
+            int offset = -90;
             a = p_point.X - target.X;
             b = p_point.Y - target.Y;
             if (a < 0)
             {
-                type = 90;
+                offset = 90;
             }
-            float deg = (float)(b / a);
+            float slope = b / a;
             // Atan gives -90..90 degrees (57.29578 turns radians into degrees); the ±90 offset
             // picks the half depending on whether the target is left or right. With the target 10
             // px to the right on the same row, a=-10, b=0, rotation 90. At the target itself (a=0,
             // b=0) there is no direction, so the last rotation is kept.
             if (a != 0 || b != 0)
-                rotation = (((float)Math.Atan(deg)) * 57.29578f) + type;
+                rotation = (((float)Math.Atan(slope)) * 57.29578f) + offset;
             // Base adds angle, which is 0, so rotation is set fresh each frame and doesn't
             // accumulate.
             base.DrawAlteration(p_g, p_point, ref p_bitmap);

@@ -54,15 +54,15 @@ namespace _52Pickup
         public void RunNext(Graphics p_g)
         {
             int count = 0;
-            System.Collections.IEnumerator IE = (System.Collections.IEnumerator)animationObjects.GetEnumerator();
+            System.Collections.IEnumerator IE = animationObjects.GetEnumerator();
             // Finished objects are gathered first because removing from the List while enumerating
             // it throws InvalidOperationException.
-            AnimationObject[] temp = new AnimationObject[animationObjects.Count];
+            AnimationObject[] finished = new AnimationObject[animationObjects.Count];
             while (IE.MoveNext())
             {
                 if (((AnimationObject)IE.Current).RunNext(p_g) == 1) 
                 {
-                    temp[count++] = (AnimationObject)IE.Current;
+                    finished[count++] = (AnimationObject)IE.Current;
                 }
             }
 
@@ -70,8 +70,8 @@ namespace _52Pickup
             // the list while its own handler runs.
             for (int i = 0; i < count; i++)
             {
-                temp[i].CallCompletionEvent();
-                animationObjects.Remove(temp[i]);
+                finished[i].CallCompletionEvent();
+                animationObjects.Remove(finished[i]);
             }
         }
     }

@@ -114,15 +114,11 @@ namespace _52Pickup
         /// </summary>
         public int RunNext(Graphics p_g)
         {
-            Point nextPoint;
-            int flag = 0;
-            nextPoint = GetNewPosition();
-            curPt = nextPoint;
+            curPt = GetNewPosition();
             frameCount++;
             DrawFilteredImage(p_g, curPt);
             //if the animation has completed, return 1
-            if (completed) flag = 1;
-            return flag;
+            return completed ? 1 : 0;
         }
 
         protected abstract Point GetNewPosition();
@@ -133,7 +129,7 @@ namespace _52Pickup
             // Each alteration draws the bitmap itself, so two alterations draw it twice. With
             // none, the bitmap is drawn unchanged.
             System.Collections.IEnumerator IE;
-            IE = (System.Collections.IEnumerator)alterations.GetEnumerator();
+            IE = alterations.GetEnumerator();
             if (alterations.Count > 0)
             {
                 while (IE.MoveNext())

@@ -40,21 +40,21 @@ namespace _52Pickup
             // and yi below.
             dx = startPoint.X - endPoint.X;
             dy = startPoint.Y - endPoint.Y;
-            float tmp;
+            float seconds;
             //use the longer distance (x or y) to determine the steps for the animation using distance. . vector
             if (Math.Abs(dx) > Math.Abs(dy))
             {
                 //this is more immediately determined by the speed in pixels per second
-                tmp = dx / speed;
+                seconds = dx / speed;
             }
             else
             {
-                tmp = dy / speed;
+                seconds = dy / speed;
             }
 
             // Uses speed and fps as they are when this runs. A later SetSpeed or the manager's
             // SetFPS in AddObject doesn't recompute steps.
-            steps = Math.Abs(tmp * fps);
+            steps = Math.Abs(seconds * fps);
             xi = Math.Abs(dx / steps);
             yi = Math.Abs(dy / steps);
             if (startPoint.X > endPoint.X)
