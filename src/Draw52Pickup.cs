@@ -278,7 +278,7 @@ namespace _52Pickup {
 		/// </summary>
 		public void DrawTrick1Score() {
 			if(trickScore1Bitmap != null){
-				int offset = coors.scoreTrickbox1.X + (65 - trickScore1Bitmap.Width) / 2;
+				int offset = coors.scoreTrickbox1.X + (coors.trickbox1.Width - trickScore1Bitmap.Width) / 2;
 				bufferG.Graphics.DrawImageUnscaled(trickScore1Bitmap, offset, coors.scoreTrickbox1.Y);
 			}
 		}
@@ -305,7 +305,7 @@ namespace _52Pickup {
 		/// </summary>
 		public void DrawTrick2Score() {
 			if(trickScore2Bitmap != null){
-				int offset = coors.scoreTrickbox2.X + (65 - trickScore2Bitmap.Width) / 2;
+				int offset = coors.scoreTrickbox2.X + (coors.trickbox2.Width - trickScore2Bitmap.Width) / 2;
 				
 				bufferG.Graphics.DrawImageUnscaled(trickScore2Bitmap, offset, coors.scoreTrickbox2.Y);
 			}
@@ -537,7 +537,7 @@ namespace _52Pickup {
 
 
 	  public void DrawPile(ScreenPositions p_sp){
-		DrawPositions(p_sp, 1);	// pile == 1
+		DrawPositions(p_sp, SearchOrder.ThrowOrder);
 		if(GameStatus.state == GameStates.PLAYING){
 		  DrawPileTopCardHighlights(p_sp);
 		}
@@ -549,7 +549,7 @@ namespace _52Pickup {
 	  /// </summary>
 	  public void DrawPileTopCardHighlights(ScreenPositions p_sp){
 	    IEnumerator it = p_sp.GetPileEnumerator();
-	    Rectangle r = new Rectangle(0, 0, 65, 90);
+	    Rectangle r = new Rectangle(0, 0, GameSetup.cardWidth, GameSetup.cardHeight);
 
         // Reset so the walk always starts from the first place.
         it.Reset();
@@ -583,7 +583,7 @@ namespace _52Pickup {
 		        p_sp.GetPlace(p_hsd.whiPlace).xposit, 
 		        p_sp.GetPlace(p_hsd.whiPlace).yposit, 
 		        33, 
-		        90);
+		        GameSetup.cardHeight);
 			}
 		    bufferG.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(94, Color.AliceBlue)), coors.trickbox1);
       	} else if(p_hsd.whiSide == HooverShading.RIGHT) {
@@ -593,7 +593,7 @@ namespace _52Pickup {
                 p_sp.GetPlace(p_hsd.whiPlace).xposit + 33,
                 p_sp.GetPlace(p_hsd.whiPlace).yposit, 
                 32,
-                90);
+                GameSetup.cardHeight);
 			}
 		    bufferG.Graphics.FillRectangle(
 		    	new SolidBrush(Color.FromArgb(94, Color.AliceBlue)), 

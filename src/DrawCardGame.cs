@@ -89,16 +89,16 @@ namespace _52Pickup
 		}
 
 		/// <summary>
-		/// p_order 2 uses the general enumerator. Any other value uses the pile enumerator.
+		/// SearchOrder.PlaceOrder uses the general enumerator. Any other value uses the pile enumerator.
 		/// </summary>
 		public void DrawPositions(ScreenPositions p_screenPositions, int p_order)
 		{
 			System.Collections.IEnumerator posIter;
-			if (p_order == 2)
+			if (p_order == SearchOrder.PlaceOrder)
 			{
 				posIter = p_screenPositions.GetEnumerator();
 			}
-			else // usually p_order == 1
+			else // usually SearchOrder.ThrowOrder
 			{
 				posIter = p_screenPositions.GetPileEnumerator();
 			}
@@ -106,14 +106,14 @@ namespace _52Pickup
 			int iIndex = 0;
 			while (posIter.MoveNext())
 			{
-				// Only state 1 is drawn. State 0 and any other state are skipped.
-				if (((PlaceDesc)posIter.Current).state == 0 )
+				// Only FILLED places are drawn. NO_FILL and any other state are skipped.
+				if (((PlaceDesc)posIter.Current).state == CardState.NO_FILL )
 				{
 					// Empty place desc
 				}
 				else
 				{
-					if (((PlaceDesc)posIter.Current).state == 1 )
+					if (((PlaceDesc)posIter.Current).state == CardState.FILLED )
 					{
 						// Card index is 1-based: index 1 draws cardImages[0].
 						bufferG.Graphics.DrawImageUnscaled
