@@ -525,7 +525,7 @@ namespace _52Pickup {
     
     str += p_phrase;
     
-    int offset = (800 - TextRenderer.MeasureText(str, dataFont).Width)/ 2;
+    int offset = (GameSetup.minimalWindowSizeX - TextRenderer.MeasureText(str, dataFont).Width)/ 2;
                     bufferG.Graphics.DrawString(str, 
 					  dataFont, 
 					  Brushes.White, 
@@ -603,8 +603,8 @@ namespace _52Pickup {
 	  
 	  // a bit of a kludge, disturbs the clipping Region...
 	  public void CenterScene(){
-      	float offsetX = GameStatus.surfaceSize.Width - 800;
-      	float offsetY = GameStatus.surfaceSize.Height - 600;
+      	float offsetX = GameStatus.surfaceSize.Width - GameSetup.minimalWindowSizeX;
+      	float offsetY = GameStatus.surfaceSize.Height - GameSetup.minimalWindowSizeY;
 		if (offsetX < 0) { offsetX = 0; }
 		if (offsetY < 0) { offsetY = 0; }
 			
@@ -614,7 +614,7 @@ namespace _52Pickup {
       	bufferG.Graphics.TranslateTransform(offsetX / 2, offsetY / 2);
       	
       	// limit clip to internal coordinates...
-      	SetClippingRegion(new Region(new RectangleF(0, 0, 800, 600)));
+      	SetClippingRegion(new Region(new RectangleF(0, 0, GameSetup.minimalWindowSizeX, GameSetup.minimalWindowSizeY)));
       	
       }
       	
@@ -627,7 +627,7 @@ namespace _52Pickup {
 	  /// </summary>
 	  public void DrawTutorial(Point p_point){
 
-		int offsetX = 800 - gameImages.tutorialBackgroundBMP.Width - 10;
+		int offsetX = GameSetup.minimalWindowSizeX - gameImages.tutorialBackgroundBMP.Width - 10;
 		int offsetY = 100;
 			
         if(p_point.X != -1){
@@ -759,7 +759,7 @@ namespace _52Pickup {
 	  /// 2. Example: w = 300 gives 90.
 	  /// </summary>
 	  public void DrawHelp(){
-		int offsetX = (800 - (gameImages.tutorialBackgroundBMP.Width * 2 + 20)) / 2;
+		int offsetX = (GameSetup.minimalWindowSizeX - (gameImages.tutorialBackgroundBMP.Width * 2 + 20)) / 2;
 		int offsetY = 100;
 		StringFormat centerFormat = new StringFormat();
 		centerFormat.Alignment = StringAlignment.Center;
@@ -909,7 +909,7 @@ namespace _52Pickup {
 	  }
 
 	  public void DrawPlayPhraseHelp(){
-		int offsetX = (800 - (gameImages.tutorialBackgroundBMP.Width * 2 + 20)) / 2;
+		int offsetX = (GameSetup.minimalWindowSizeX - (gameImages.tutorialBackgroundBMP.Width * 2 + 20)) / 2;
 		int offsetY = 100;
 		StringFormat centerFormat = new StringFormat();
 		centerFormat.Alignment = StringAlignment.Center;
@@ -1055,7 +1055,7 @@ namespace _52Pickup {
 
 	  }
           public void DrawInternetHelp(){
-		int offsetX = (800 - (gameImages.tutorialBackgroundBMP.Width * 2 + 20)) / 2;
+		int offsetX = (GameSetup.minimalWindowSizeX - (gameImages.tutorialBackgroundBMP.Width * 2 + 20)) / 2;
 		int offsetY = 100;
 		StringFormat centerFormat = new StringFormat();
 		centerFormat.Alignment = StringAlignment.Center;
@@ -1143,7 +1143,7 @@ namespace _52Pickup {
 	  /// </summary>
 	  public void DrawAbout(string p_company, string p_url){
 
-		int offsetX = (800 - gameImages.tutorialBackgroundBMP.Width)/ 2;
+		int offsetX = (GameSetup.minimalWindowSizeX - gameImages.tutorialBackgroundBMP.Width)/ 2;
 		int offsetY = 100;
 		StringFormat centerFormat = new StringFormat();
 		centerFormat.Alignment = StringAlignment.Center;
@@ -1232,7 +1232,7 @@ namespace _52Pickup {
 	  /// </summary>
 	  public void DrawFirstTimeScreen(){
 
-		int offsetX = (800 - gameImages.tutorialBackgroundBMP.Width)/ 2;
+		int offsetX = (GameSetup.minimalWindowSizeX - gameImages.tutorialBackgroundBMP.Width)/ 2;
 		int offsetY = 100;
 		StringFormat centerFormat = new StringFormat();
 		centerFormat.Alignment = StringAlignment.Center;

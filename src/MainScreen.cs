@@ -315,8 +315,8 @@ namespace _52Pickup
 
 		private static Size DeadSpace()
 		{
-			int wDead = GameStatus.surfaceSize.Width - 800;
-			int hDead = GameStatus.surfaceSize.Height - 600;
+			int wDead = GameStatus.surfaceSize.Width - GameSetup.minimalWindowSizeX;
+			int hDead = GameStatus.surfaceSize.Height - GameSetup.minimalWindowSizeY;
 			if (wDead < 0) { wDead = 0; }
 			if (hDead < 0) { hDead = 0; }
 			return new Size(wDead / 2, hDead / 2);

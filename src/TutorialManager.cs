@@ -197,10 +197,10 @@ namespace _52Pickup
             // Determine translation x and y from the vid surface
             // to our internal canvas; canvas is @ 0,0 if surface
             // is 800x600 or smaller. Surface could have dead space otherwise.
-            int wDead = GameStatus.surfaceSize.Width - 800;
+            int wDead = GameStatus.surfaceSize.Width - GameSetup.minimalWindowSizeX;
             // Centers the 800x600 canvas, e.g. a 1024x768 surface gives offsets of 112 and 84;
             // smaller surfaces give 0.
-            int hDead = GameStatus.surfaceSize.Height - 600;
+            int hDead = GameStatus.surfaceSize.Height - GameSetup.minimalWindowSizeY;
             if (wDead < 0) { wDead = 0; }
             if (hDead < 0) { hDead = 0; }
             // Integer halving rounds down, so one spare pixel (801 wide) gives an offset of 0.
@@ -216,8 +216,8 @@ namespace _52Pickup
             // Determine translation x and y from the vid surface
             // to our internal canvas; canvas is @ 0,0 if surface
             // is 800x600 or smaller. Surface could have dead space otherwise.
-            int wDead = GameStatus.surfaceSize.Width - 800;
-            int hDead = GameStatus.surfaceSize.Height - 600;
+            int wDead = GameStatus.surfaceSize.Width - GameSetup.minimalWindowSizeX;
+            int hDead = GameStatus.surfaceSize.Height - GameSetup.minimalWindowSizeY;
             if (wDead < 0) { wDead = 0; }
             if (hDead < 0) { hDead = 0; }
             wDead /= 2;
