@@ -74,7 +74,7 @@ namespace _52Pickup
 				// The rows follow the new size; rows already read are kept.
 				Array.Resize(ref m_htBoardList, value);
 				for (int i = m_iMaxRanking; i < value; i++)
-					m_htBoardList[i] = new Hashtable(5);
+					m_htBoardList[i] = new Hashtable(ScoreBoardColumns.size);
 				m_iMaxRanking = value;
 			}
 		}
@@ -353,25 +353,25 @@ namespace _52Pickup
 
 			node1 = m_xmlDoc.CreateNode(XmlNodeType.Element, "nickname", "");
 			// p_astrScoreInfo needs at least five entries, in ScoreBoardColumns order.
-			node1.InnerText = p_astrScoreInfo[0];
+			node1.InnerText = p_astrScoreInfo[ScoreBoardColumns.NAME];
 			// InsertAfter with a null reference inserts at the start, so children are stored in
 			// reverse order; reads look them up by name.
 			node.InsertAfter(node1, null);
 
 			node1 = m_xmlDoc.CreateNode(XmlNodeType.Element, "location", "");
-			node1.InnerText = p_astrScoreInfo[1];
+			node1.InnerText = p_astrScoreInfo[ScoreBoardColumns.LOCATION];
 			node.InsertAfter(node1, null);
 
 			node1 = m_xmlDoc.CreateNode(XmlNodeType.Element, "score", "");
-			node1.InnerText = p_astrScoreInfo[2];
+			node1.InnerText = p_astrScoreInfo[ScoreBoardColumns.SCORE];
 			node.InsertAfter(node1, null);
 
 			node1 = m_xmlDoc.CreateNode(XmlNodeType.Element, "seed", "");
-			node1.InnerText = p_astrScoreInfo[3];
+			node1.InnerText = p_astrScoreInfo[ScoreBoardColumns.SEED];
 			node.InsertAfter(node1, null);
 
 			node1 = m_xmlDoc.CreateNode(XmlNodeType.Element, "date", "");
-			node1.InnerText = p_astrScoreInfo[4];
+			node1.InnerText = p_astrScoreInfo[ScoreBoardColumns.DATENUMBER];
 			node.InsertAfter(node1, null);
 
 			//add the new node to the xmlDocument
@@ -492,7 +492,7 @@ namespace _52Pickup
 			m_bLive = false;
 
 			for(int i = 0; i < m_iMaxRanking; i++)
-				m_htBoardList[i] = new Hashtable(5);
+				m_htBoardList[i] = new Hashtable(ScoreBoardColumns.size);
 		}
 
 		private void MakeEmptyXMLScoreFile(string p_fname)
