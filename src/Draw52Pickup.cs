@@ -156,9 +156,7 @@ namespace _52Pickup {
 		/// </summary>
 		public void DrawInternetStatus(int p_status) {
                     String str = "Internet";
-                    int whi = p_status;
-
-                    switch (whi) {
+                    switch (p_status) {
                         case -1:
                             str = ">  "+str;
                             break;

@@ -189,7 +189,6 @@ namespace _52Pickup
             }
 
             Hashtable vars = new Hashtable();
-            Hashtable headers = new Hashtable();
 
             vars["session_key"] = SessionKey;
             vars["session_secret"] = SessionSecret;
@@ -222,7 +221,6 @@ namespace _52Pickup
             // The caller's table is reused, so the session fields are added to the caller's own
             // Hashtable.
             Hashtable vars = tokens;
-            Hashtable headers = new Hashtable();
 
             vars["session_secret"] = SessionSecret;
             vars["session_key"] = SessionKey;
@@ -359,16 +357,13 @@ namespace _52Pickup
         public bool SetSession(String p_gameUserName, String p_sessionKey, String p_uid, String p_sessionSecret)
         {
             bool retVal = true;
-            string uid = p_uid;
             SessionKey = p_sessionKey;
             SessionSecret = p_sessionSecret;
             Expires = "0";
 
-            Hashtable session = new Hashtable();
-            session["uid"] = uid;
             try
             {
-                SetupUser(p_gameUserName, uid);
+                SetupUser(p_gameUserName, p_uid);
             }
             catch (Exception)
             {
@@ -426,7 +421,6 @@ namespace _52Pickup
         public string callGetUserInfo(string[] users, string[] fields)
         {
             Hashtable vars = new Hashtable();
-            Hashtable headers = new Hashtable();
 
             vars["session_key"] = SessionKey;
             vars["session_secret"] = SessionSecret;

@@ -168,8 +168,8 @@ namespace _52Pickup
 							m_font,
 							m_brushes[(int)brushTypes.SCORE_TEXT],
 							new Rectangle( 
-								(int)(m_colItemBounds[i].X + args.Bounds.X + offsetPlace), 
-								(int)(m_colItemBounds[i].Y + args.Bounds.Y + 4),
+								m_colItemBounds[i].X + args.Bounds.X + offsetPlace, 
+								m_colItemBounds[i].Y + args.Bounds.Y + 4,
 								m_colItemBounds[i].Width,
 								m_colItemBounds[i].Height - 4 ) );
 					}
@@ -179,8 +179,8 @@ namespace _52Pickup
 							m_font,
 							m_brushes[(int)brushTypes.TEXT],
 							new Rectangle( 
-								(int)(m_colItemBounds[i].X + args.Bounds.X + offsetPlace), 
-								(int)(m_colItemBounds[i].Y + args.Bounds.Y + 4),
+								m_colItemBounds[i].X + args.Bounds.X + offsetPlace, 
+								m_colItemBounds[i].Y + args.Bounds.Y + 4,
 								m_colItemBounds[i].Width,
 								m_colItemBounds[i].Height - 4 ) );
 				}

@@ -51,7 +51,7 @@ namespace _52Pickup
             int playonce = 1;       // single instance, also see mmsystem.h
             // 1 | 4 is SND_ASYNC | SND_MEMORY: play from the memory pointer without blocking.
             playonce += 4;
-            bool success = PlaySound(sounds[(int)sa].Value.AddrOfPinnedObject(), (UIntPtr)0, (uint)playonce);
+            PlaySound(sounds[(int)sa].Value.AddrOfPinnedObject(), (UIntPtr)0, (uint)playonce);
         } // Play
 
         // Exit is delayed on sound playback... so let each hang around until
