@@ -769,23 +769,23 @@ namespace _52Pickup {
 		bufferG.Graphics.DrawImageUnscaled(gameImages.tutorialBackgroundBMP, offsetX, offsetY);
 		bufferG.Graphics.DrawImageUnscaled(gameImages.tutorialBackgroundBMP, offsetX + 20 + gameImages.tutorialBackgroundBMP.Width, offsetY);
 
-		Font smallHelveticaBrushFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
+		Font titleFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
 		SolidBrush helpTitleBrush = new SolidBrush(Color.Yellow);
 
 		bufferG.Graphics.DrawString("How to Play",
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);		
 		bufferG.Graphics.DrawString("Scoring",
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX + gameImages.tutorialBackgroundBMP.Width + 25, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);
 	
 		
 		
-		Font helveticaBrushFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
+		Font textFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
 		SolidBrush foregroundBrush = new SolidBrush(Color.White);
 		string str = "1.\tClick cards from the top of the\n\tpile. Click on the left or right side\n\tof the card to choose a trick pile.\n\n"+
 						"2.\tSelect cards to form straights or\n\tsets.\n\n"+
@@ -794,7 +794,7 @@ namespace _52Pickup {
 
 		centerFormat.Alignment = StringAlignment.Near;
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 15, offsetY + 50, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
@@ -825,60 +825,60 @@ namespace _52Pickup {
 
 		// No unit is given, so this size is in points, unlike the pixel fonts elsewhere. Monospace
 		// keeps the sums lined up in columns.
-		Font newTab = new Font(FontFamily.GenericMonospace, 10, FontStyle.Bold);
+		Font monospaceFont = new Font(FontFamily.GenericMonospace, 10, FontStyle.Bold);
 		bufferG.Graphics.DrawString("5 + 1 = 6  (Straight)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		bufferG.Graphics.DrawString("5 + 2 = 7  (Straight)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 22 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		bufferG.Graphics.DrawString("5 + 3 = 8  (Straight)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 44 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		bufferG.Graphics.DrawString("10+ 4 = 14 (Set)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 66 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		bufferG.Graphics.DrawString("10+ 5 = 15 (Set)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 88 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		bufferG.Graphics.DrawString("10+ 6 = 16 (Set)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 110 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 			
 		bufferG.Graphics.DrawString("20+ 7 = 27 (Straight Flush)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 132 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		bufferG.Graphics.DrawString("20+ 8 = 28 (Straight Flush)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 154 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		bufferG.Graphics.DrawString("20+ 9 = 29 (Straight Flush)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 176 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		bufferG.Graphics.DrawString("20+10 = 30 (Straight Flush)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 198 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		bufferG.Graphics.DrawString("20+11 = 31 (Straight Flush)",
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 220 + 15, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
@@ -899,7 +899,7 @@ namespace _52Pickup {
 		      "   +1 for each card added";
 		
 		bufferG.Graphics.DrawString(str,
-			newTab,
+			monospaceFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 65, offsetY + 40 + 220 + 15 + 20 + 5, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
@@ -918,23 +918,23 @@ namespace _52Pickup {
 		bufferG.Graphics.DrawImageUnscaled(gameImages.tutorialBackgroundBMP, offsetX, offsetY);
 		bufferG.Graphics.DrawImageUnscaled(gameImages.tutorialBackgroundBMP, offsetX + 20 + gameImages.tutorialBackgroundBMP.Width, offsetY);
 
-		Font smallHelveticaBrushFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
+		Font titleFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
 		SolidBrush helpTitleBrush = new SolidBrush(Color.Yellow);
 
 		bufferG.Graphics.DrawString("Play Phrases",
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);		
 		bufferG.Graphics.DrawString("Details",
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX + gameImages.tutorialBackgroundBMP.Width + 25, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);
 	
 		
 		
-		Font helveticaBrushFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
+		Font textFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
 		SolidBrush foregroundBrush = new SolidBrush(Color.White);
 		string str = 
 		  "A play phrase allows you to replay\n" +
@@ -952,7 +952,7 @@ namespace _52Pickup {
 
 		centerFormat.Alignment = StringAlignment.Near;
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 15, offsetY + 50, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
@@ -974,7 +974,7 @@ namespace _52Pickup {
 
 		centerFormat.Alignment = StringAlignment.Near;
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 20 + gameImages.tutorialBackgroundBMP.Width + 15, offsetY + 50, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
@@ -1005,11 +1005,11 @@ namespace _52Pickup {
 		
 		bufferG.Graphics.DrawImageUnscaled(gameImages.optionsScreenBMP, offsetX, offsetY);
 		
-		Font smallHelveticaBrushFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
+		Font titleFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
 		SolidBrush helpTitleBrush = new SolidBrush(Color.Yellow);
 
 		bufferG.Graphics.DrawString("Options",
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);		
@@ -1035,11 +1035,11 @@ namespace _52Pickup {
 		
 		bufferG.Graphics.DrawImageUnscaled(gameImages.optionsScreenBMP, offsetX, offsetY);
 		
-		Font smallHelveticaBrushFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
+		Font titleFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
 		SolidBrush helpTitleBrush = new SolidBrush(Color.Yellow);
 
 		bufferG.Graphics.DrawString("Login",
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);		
@@ -1064,22 +1064,22 @@ namespace _52Pickup {
 		bufferG.Graphics.DrawImageUnscaled(gameImages.tutorialBackgroundBMP, offsetX, offsetY);
 		bufferG.Graphics.DrawImageUnscaled(gameImages.tutorialBackgroundBMP, offsetX + 20 + gameImages.tutorialBackgroundBMP.Width, offsetY);
 
-		Font smallHelveticaBrushFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
+		Font titleFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
 		SolidBrush helpTitleBrush = new SolidBrush(Color.Yellow);
 
 		bufferG.Graphics.DrawString("Internet Setup",
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);		
 		bufferG.Graphics.DrawString("Internet Scoreboards",
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX + gameImages.tutorialBackgroundBMP.Width + 25, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);
 	
 		
-		Font helveticaBrushFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
+		Font textFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
 		SolidBrush foregroundBrush = new SolidBrush(Color.White);
 		string str = "52-Pickup supports Internet score-\n"+
 		             "boards so you can compete and try\n"+
@@ -1097,7 +1097,7 @@ namespace _52Pickup {
 
 		centerFormat.Alignment = StringAlignment.Near;
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 15, offsetY + 50, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
@@ -1120,7 +1120,7 @@ namespace _52Pickup {
 
 		centerFormat.Alignment = StringAlignment.Near;
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 20 + gameImages.tutorialBackgroundBMP.Width + 15, offsetY + 50, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
@@ -1152,26 +1152,26 @@ namespace _52Pickup {
 		bufferG.Graphics.FillRectangle(Brushes.White, new Rectangle(offsetX, offsetY, gameImages.tutorialBackgroundBMP.Width, gameImages.tutorialBackgroundBMP.Height));
 		bufferG.Graphics.DrawImageUnscaled(gameImages.tutorialBackgroundBMP, offsetX, offsetY);
 
-		Font smallHelveticaBrushFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
+		Font titleFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
 		SolidBrush helpTitleBrush = new SolidBrush(Color.Yellow);
 		Font link = new Font("arial", 12, FontStyle.Bold | FontStyle.Underline, 
 		                             GraphicsUnit.Pixel);
 
 		bufferG.Graphics.DrawString(Application.ProductName,
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);		
 	
 		
 		
-		Font helveticaBrushFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
+		Font textFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
 		SolidBrush foregroundBrush = new SolidBrush(Color.White);
 		string str = "Copyright © 1992-2009, ValviRen Inc.";
 
 		centerFormat.Alignment = StringAlignment.Near;
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 10, offsetY + 60, gameImages.tutorialBackgroundBMP.Width - 20, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
@@ -1181,7 +1181,7 @@ namespace _52Pickup {
 		if(p_company != "" && p_url != ""){
         str = "Your game is distributed by:\n";
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 15, offsetY + 140, 
 			              gameImages.tutorialBackgroundBMP.Width - 30, 
@@ -1192,7 +1192,7 @@ namespace _52Pickup {
 		
 		centerFormat.Alignment = StringAlignment.Center;
 		bufferG.Graphics.DrawString(p_company,
-			helveticaBrushFont,
+			textFont,
 			Brushes.Yellow,
 			new Rectangle(offsetX + 15, offsetY + 165, 
 			              gameImages.tutorialBackgroundBMP.Width - 30, 
@@ -1205,7 +1205,7 @@ namespace _52Pickup {
 		str = "in exchange for free banner ads\n"+
 		      "on the internet score boards";
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 15, offsetY + 215, 
 			              gameImages.tutorialBackgroundBMP.Width - 30, 
@@ -1241,31 +1241,31 @@ namespace _52Pickup {
 		bufferG.Graphics.FillRectangle(Brushes.White, new Rectangle(offsetX, offsetY, gameImages.tutorialBackgroundBMP.Width, gameImages.tutorialBackgroundBMP.Height));
 		bufferG.Graphics.DrawImageUnscaled(gameImages.tutorialBackgroundBMP, offsetX, offsetY);
 
-		Font smallHelveticaBrushFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
+		Font titleFont = new Font("arial", 20, FontStyle.Bold, GraphicsUnit.Pixel);
 		SolidBrush helpTitleBrush = new SolidBrush(Color.Yellow);
 
 		bufferG.Graphics.DrawString("Getting Started...",
-			smallHelveticaBrushFont,
+			titleFont,
 			helpTitleBrush,
 			new Rectangle(offsetX, offsetY+15, gameImages.tutorialBackgroundBMP.Width, 25),
 			centerFormat);		
 	
 		
 		
-		Font helveticaBrushFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
+		Font textFont = new Font("arial", 16, FontStyle.Bold, GraphicsUnit.Pixel );
 		SolidBrush foregroundBrush = new SolidBrush(Color.White);
 		string str = "Create an internet player...";
 
 		centerFormat.Alignment = StringAlignment.Near;
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 15, 225, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
 		
         str = "* Be sure to read the help about\n  play phrases and internet play";
 		bufferG.Graphics.DrawString(str,
-			helveticaBrushFont,
+			textFont,
 			foregroundBrush,
 			new Rectangle(offsetX + 15,  304, gameImages.tutorialBackgroundBMP.Width - 30, gameImages.tutorialBackgroundBMP.Height - 45),
 			centerFormat);		
