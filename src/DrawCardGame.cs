@@ -103,7 +103,6 @@ namespace _52Pickup
 				posIter = p_screenPositions.GetPileEnumerator();
 			}
 			posIter.Reset();
-			int iIndex = 0;
 			while (posIter.MoveNext())
 			{
 				// Only FILLED places are drawn. NO_FILL and any other state are skipped.
@@ -123,8 +122,6 @@ namespace _52Pickup
 							((PlaceDesc)posIter.Current).yposit
 							);
 					}
-
-					iIndex++;
 				}
 			}
 

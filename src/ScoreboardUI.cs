@@ -103,12 +103,11 @@ namespace _52Pickup
 			}
 		}
 		//---------------------------------------------------------------
-		public void Event( object e, DrawItemEventArgs args )
+		public void Event( object sender, DrawItemEventArgs args )
 		{
 			// an item has been selected for drawing
 			args.Graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
 
-			Brush rUsernameBrush = m_brushes[(int)brushTypes.TEXT];
 			Brush rBackBrush	 = m_brushes[(int)brushTypes.PLAIN_BACKGROUND];
 
 			// Draw the background of the ListBox control for each item.

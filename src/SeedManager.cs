@@ -42,12 +42,12 @@ namespace _52Pickup
 			ResourceLoader loader = new ResourceLoader();
 			string s = loader.LoadText("seedwords.txt");
 			// The first three tokens are cumulative word counts. Words start at index 3. With
-			// counts 100, 250, 400 the words come from building[3..102], [103..252] and
+			// counts 100, 250, 400 the words come from listWords[3..102], [103..252] and
 			// [253..402].
-			string []building = s.Split(new char[]{'\t','\n','\r'}, StringSplitOptions.RemoveEmptyEntries);
-			int n1 = Convert.ToInt32(building[0]);
-			int n2 = Convert.ToInt32(building[1]);
-			int n3 = Convert.ToInt32(building[2]);
+			string []listWords = s.Split(new char[]{'\t','\n','\r'}, StringSplitOptions.RemoveEmptyEntries);
+			int n1 = Convert.ToInt32(listWords[0]);
+			int n2 = Convert.ToInt32(listWords[1]);
+			int n3 = Convert.ToInt32(listWords[2]);
 			// Clock-based seed, so new phrases are not repeatable.
 			Random rnd = new Random(DateTime.Now.GetHashCode());
 
@@ -58,9 +58,9 @@ namespace _52Pickup
 			do 
 			{
 				
-				p = building[rnd.Next(n1)+3] + ' ';
-				p = p + building[rnd.Next(n2 - n1) + n1+3] + ' ';
-				p = p + building[rnd.Next(n3 - n2) + n2+3];
+				p = listWords[rnd.Next(n1)+3] + ' ';
+				p = p + listWords[rnd.Next(n2 - n1) + n1+3] + ' ';
+				p = p + listWords[rnd.Next(n3 - n2) + n2+3];
 			}
 			while (p.Length > 20);
 			

@@ -48,10 +48,10 @@ namespace _52Pickup
 
         public static void Play(SoundsAvailable sa)
         {
-            int playonce = 1;       // single instance, also see mmsystem.h
+            int flags = 1;       // single instance, also see mmsystem.h
             // 1 | 4 is SND_ASYNC | SND_MEMORY: play from the memory pointer without blocking.
-            playonce += 4;
-            PlaySound(sounds[(int)sa].Value.AddrOfPinnedObject(), (UIntPtr)0, (uint)playonce);
+            flags += 4;
+            PlaySound(sounds[(int)sa].Value.AddrOfPinnedObject(), (UIntPtr)0, (uint)flags);
         } // Play
 
         // Exit is delayed on sound playback... so let each hang around until
