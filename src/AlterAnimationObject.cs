@@ -97,7 +97,7 @@ namespace _52Pickup
             {
                 offset = 90;
             }
-            float slope = b / a;
+            float slope = (float)(b / a);
             // Atan gives -90..90 degrees (57.29578 turns radians into degrees); the ±90 offset
             // picks the half depending on whether the target is left or right. With the target 10
             // px to the right on the same row, a=-10, b=0, rotation 90. At the target itself (a=0,
