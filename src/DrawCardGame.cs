@@ -89,7 +89,8 @@ namespace _52Pickup
 		}
 
 		/// <summary>
-		/// SearchOrder.PlaceOrder uses the general enumerator. Any other value uses the pile enumerator.
+		/// SearchOrder.PlaceOrder uses the general enumerator. Any other value uses the pile
+		/// enumerator.
 		/// </summary>
 		public void DrawPositions(ScreenPositions p_screenPositions, int p_order)
 		{
